@@ -27,7 +27,7 @@ namespace BelviLix.Plugins.AutoCAD.Siemens
                 : base(AppPluginName)
         {
             // One updater is created per application instance and shared by all six commands.
-            updater = new Updater(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "mcaca", AppPluginName, "", false);
+            updater = new Updater.Updater(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "mcaca", AppPluginName, "", false);
             ShuntConnModule = new SiemensCM();
             PluginVersion = GetAssemblyPluginVersion();
             AppName = GetAssemblyTitle();
@@ -158,7 +158,7 @@ namespace BelviLix.Plugins.AutoCAD.Siemens
         private const string BelviLixPluginCmdMirror = "SIE_MIRROR";
         private const string BelviLixPluginCmdViewData = "SIE_VIEW";
 
-        private readonly Updater updater;
+        private readonly Updater.Updater updater;
 
         /// <summary>
         /// Creates a list that contains custom BelviLix command definitions.
