@@ -45,6 +45,7 @@ namespace Autodesk.AutoCAD.Runtime
                 }
                 Console.Write("Command: ");
             }
+            Console.WriteLine();
             applications.ForEach(application => application.Terminate());
             return 0;
         }

@@ -38,12 +38,13 @@ namespace BelviLixAutomation
 
         #region Attributes
         /// <summary>
-        /// The attribute's text, or null where the part or project has none. A part's position is
-        /// that of its entity in the drawing, as x,y,z.
+        /// The attribute's text, or null where the part or project has none. Project paths are read
+        /// with or without a part's handle. A part's position is that of its entity in the drawing,
+        /// as x,y,z.
         /// </summary>
         public static string GetAttribute(string handle, string path)
         {
-            if (handle == null)
+            if (handle == null || path.StartsWith("/project/"))
             {
                 return ProjectAttributes.TryGetValue(path, out string projectValue) ? projectValue : null;
             }

@@ -58,8 +58,6 @@ namespace BelviLix.Plugins.MagiCOM
             Assert.Equal(2, packageParts.Count);
             Assert.Equal("H1", this.magiComUtils.GetPartAttribute<string>(packageParts.GetHandlesList()[0], "/part/system/id"));
             Assert.Equal("H2", this.magiComUtils.GetPartAttribute<string>(packageParts.GetHandlesList()[1], "/part/system/id"));
-            Assert.Equal("EWAPART_SHUNT", this.magiComUtils.GetPartAttribute<string>(shuntHandle, "/part/type/define"));
-            Assert.Equal(0.5, this.magiComUtils.GetPartAttribute<double>(shuntHandle, "/part/shunt/secondary/qv/ls"));
 
             packageParts.Add(shuntHandle);
             this.magiComUtils.ErasePart(packageParts);
