@@ -126,10 +126,8 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                     this.SetShuntXMLDataToXRec(shuntId, shunt_);
                     // The Xrecord is written before the move, so the data is attached even if the
                     // user moves the part. If the move does not complete, the part and its data
-                    // are erased together, yet the method still returns true.
-                    this.MakeShuntObjectMovable(shuntId);
-
-                    return true;
+                    // are erased together, and the method returns false.
+                    return this.MakeShuntObjectMovable(shuntId);
                 }
                 else
                 {
@@ -239,7 +237,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                                     if (pipeData.Prompt.Contains("SUPPLY"))//supply pipe check
                                     {
                                         // FindSystemIndex returns text such as "2" for the third
-                                        // system, or "-1" when the ID is not found.
+                                        // system, or null when the ID is not found.
                                         if (partType == "Pipe/supply" || partType.Contains("Open end")) //returns true if both has same beginningWith string
                                         {
                                             if (!string.IsNullOrEmpty(systemIndex))
@@ -434,11 +432,9 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                             }
 
                         }
-                        // Any result other than OK or None falls through, and the next prompt is
-                        // shown.
                         break;
-                    // Cancel is pressed -> return NULL
-                    case SelectObjectsRetVal.None:
+                    // Cancel is pressed or no object is found -> return NULL
+                    default:
                         // Cancel on either prompt returns null, discarding the other pipe.
                         return null;
                 }
@@ -688,18 +684,16 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                     // current UCS is.
                     Vector3D normal = this.magiComUtils.GetPartAttribute<Vector3D>(belviLixshunt_.Handle, "/part/normal/wcs");
 
-                    // Erase old shunt object 
-                    this.magiComUtils.ErasePart(belviLixshunt_.Handle);
-
                     //Create a new shunt object with the new data 
                     int belviLixVersion = this.magiComUtils.GetVersion();
-                    // If creation fails here, the old part is already erased and the method
-                    // reports failure.
+                    // If creation fails here, the old part stays and the method reports failure.
                     string shuntId = CreateShunt(updatedShunt_, belviLixVersion, position, direction, normal);
 
                     // Check if new shunt object is created successfully
                     if (AcadHandlesList.IsRealAcadHandle(shuntId))
                     {
+                        // Erase old shunt object 
+                        this.magiComUtils.ErasePart(belviLixshunt_.Handle);
                         // Copy the Handle
                         updatedShunt_.Handle = shuntId;
                         // Copy circuit System Ids 
@@ -780,7 +774,8 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
         /// the shunt unit and its package parts are erased.
         /// </summary>
         /// <param name="acadHandle">Shunt unit AutoCAD handle.</param>
-        private void MakeShuntObjectMovable(string acadHandle)
+        /// <returns>True if the shunt unit was moved into position.</returns>
+        private bool MakeShuntObjectMovable(string acadHandle)
         {
             // Read all the shunt package parts.
             AcadHandlesList acadHandlesList = MagiComUtils.GetMagiComUtilsInstance().GetPackagePartList(acadHandle);
@@ -802,6 +797,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                 // Erase the shunt object and its package parts if the jigg was not successful.
                 this.magiComUtils.ErasePart(acadHandlesList);
             }
+            return jiggleCommandResult == JigglerUtils.JigglingResult.MovedSuccessfully;
         }
 
         /// <summary>
@@ -824,9 +820,10 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
         /// <returns>Index of the system list array</returns>
         private string FindSystemIndex(ref List<BelviLixProjectSystem> heatSystems, string systemId)
         {
-            // Returns the zero-based index as text, for example "0" for the first system, and "-1"
+            // Returns the zero-based index as text, for example "0" for the first system, and null
             // when no system matches.
-            return heatSystems.FindIndex(projectSystem => projectSystem.ID == systemId).ToString();
+            int index = heatSystems.FindIndex(projectSystem => projectSystem.ID == systemId);
+            return index < 0 ? null : index.ToString();
         }
 
         /// <summary>
@@ -885,15 +882,15 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
 
             // Add shunt to BelviLix project 
             int qpdResult = this.magiComUtils.AddDeviceToBelviLixProject(shunt_.QpdTempFileName, "hShuntStationType", shunt_.UserCode, nwProductId, productId);
-            // Any non-zero result counts as failure. The exception is thrown before the temp
-            // database is deleted.
+            // delete the temp db
+            this.DeleteTempDatabase(shunt_);
+            // Any non-zero result counts as failure. The temp database is deleted before the
+            // exception is thrown.
             if (qpdResult != 0)
             {
                 // Callers catch this and show their own message.
                 throw new Exception();
             }
-            // delete the temp db
-            this.DeleteTempDatabase(shunt_);
         }
 
         /// <summary>
