@@ -156,7 +156,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
             {
                 // Only the first ID in systemIds is used. An empty ID list or an ID missing from
                 // systems1 raises an exception, which the catch below turns into a null result.
-                var variable = systems1.Find(system => system.ID == systemIds[0]);
+                var primarySystem = systems1.Find(system => system.ID == systemIds[0]);
 
                 // CultureInfo for correct data type formatting 
                 var ci = CultureInfo.InvariantCulture;
@@ -164,9 +164,9 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                 // Temperatures are stored as invariant-culture text, so 60.5 becomes "60.5" and
                 // never "60,5", whatever the machine locale is.
                 PrimaryCircuit primCircuit = new PrimaryCircuit();
-                primCircuit.SystemId1 = variable.ID;
-                primCircuit.TempSupply = variable.Temp1.ToString(ci); // return value ex: 60.0
-                primCircuit.TempReturn = variable.Temp2.ToString(ci); // return value ex: 35.0
+                primCircuit.SystemId1 = primarySystem.ID;
+                primCircuit.TempSupply = primarySystem.Temp1.ToString(ci); // return value ex: 60.0
+                primCircuit.TempReturn = primarySystem.Temp2.ToString(ci); // return value ex: 35.0
 
                 return primCircuit;
             }
@@ -189,7 +189,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
             // Filled only when the RETURN pipe is read, using the SUPPLY data kept in the first
             // list entry. The supply prompt must therefore stay first in the list.
             SecondaryCircuit secCircuit = new SecondaryCircuit();
-            // ArrayList for pipe selection data
+            // List for pipe selection data
             var pipeSelectionDataList = new List<PipeSelectionData>
             {
                 new PipeSelectionData(XRecAppName + " - Select the SUPPLY pipe in the secondary circuit to be connected to the shunt unit"),
@@ -222,7 +222,8 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                             foreach (var acadHandle in acadHandleList.GetHandlesList())
                             {
                                 try
-                                {                                     // Read pipe type from BelviLix part
+                                {
+                                    // Read pipe type from BelviLix part
                                     // An "Open end" part is accepted as both supply and return
                                     // pipe.
                                     string partType = this.magiComUtils.GetPartAttribute<string>(acadHandle, "/part/type/name");
@@ -247,7 +248,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                                                 // supply and return readings.
                                                 pipeData.Pressure = this.magiComUtils.GetPartAttribute<double>(acadHandle, "/part/ptot_sizingflow/pa");
                                                 // convert to double since potentially delivered as 12,0000000 which would cause error
-                                                pipeData.Temperature = this.magiComUtils.GetPartAttribute<double>(acadHandle, "/project/heating/system[" + systemIndex + "]/temp/supply"); ;
+                                                pipeData.Temperature = this.magiComUtils.GetPartAttribute<double>(acadHandle, "/project/heating/system[" + systemIndex + "]/temp/supply");
                                                 // The supply flow is only used for the balancing
                                                 // check here. The stored circuit flow comes from the
                                                 // return pipe.
@@ -279,11 +280,11 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                                                     // of the readings does not matter.
                                                     pipeData.Pressure = this.magiComUtils.GetPartAttribute<double>(acadHandle, "/part/ptot_sizingflow/pa");
                                                     // convert to double since potentially delivered as 12,0000000 which would cause error
-                                                    pipeData.Temperature = this.magiComUtils.GetPartAttribute<double>(acadHandle, "/project/heating/system[" + systemIndex + "]/temp/return"); ;
+                                                    pipeData.Temperature = this.magiComUtils.GetPartAttribute<double>(acadHandle, "/project/heating/system[" + systemIndex + "]/temp/return");
                                                     // Circuit flow in l/s from the return pipe.
                                                     secCircuit.Flow_ls = this.magiComUtils.GetPartAttribute<double>(acadHandle, "/part/qv_sizingflow/ls");
                                                     //write sec sys data
-                                                    secCircuit.SystemId1 = pipeSelectionDataList[0].SystemID.ToString(CultureInfo.InvariantCulture);
+                                                    secCircuit.SystemId1 = pipeSelectionDataList[0].SystemID;
                                                     // Supply temperature from the first list entry and
                                                     // return temperature from the second, both as
                                                     // invariant-culture text.
@@ -366,7 +367,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
         ///  operation is not be successful</returns>
         public override double? ReadPrimCircuitPipeData(List<BelviLixProjectSystem> systems)
         {
-            // ArrayList for pipe selection data
+            // List for pipe selection data
             var pipeSelectionDataList = new List<PipeSelectionData>
             {
                 new PipeSelectionData("Select the outermost part of SUPPLY pipe in the primary circuit"),
@@ -489,10 +490,8 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                                 // restored.
                                 if (String.IsNullOrEmpty(xmlString) == false)
                                 {
-                                    // The deserialized object replaces this instance.
-                                    Models.Shunt.Shunt belviLixshunt = new Models.Shunt.Shunt();
                                     // Deserialize the shunt object from the XML data
-                                    belviLixshunt = XmlSerializeUtils.DeserializeObject<Models.Shunt.Shunt>(xmlString);
+                                    Models.Shunt.Shunt belviLixshunt = XmlSerializeUtils.DeserializeObject<Models.Shunt.Shunt>(xmlString);
                                     // Set System IDs and Handle from BelviLix
                                     belviLixshunt.Handle = acadHandle;
                                     // System IDs are read from the drawing rather than the XML, so
@@ -563,10 +562,10 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
             // Qv umber [l/s]
             shunt.PrimCircuit.Flow_ls = this.magiComUtils.GetPartAttribute<double>(shunt.Handle, "/part/shunt/primary/qv/ls");
             // System Primary circuit supply and return temperature
-            shunt.PrimCircuit.TempSupply = this.magiComUtils.GetPartAttribute<string>((string)null, "/project/heating/system[" + systemIndex + "]/temp/supply");
+            shunt.PrimCircuit.TempSupply = this.magiComUtils.GetPartAttribute<string>(null, "/project/heating/system[" + systemIndex + "]/temp/supply");
             // A null handle reads project-level attributes rather than part attributes.
             // Temperatures are kept as text, as the part delivers them.
-            shunt.PrimCircuit.TempReturn = this.magiComUtils.GetPartAttribute<string>((string)null, "/project/heating/system[" + systemIndex + "]/temp/return"); ;
+            shunt.PrimCircuit.TempReturn = this.magiComUtils.GetPartAttribute<string>(null, "/project/heating/system[" + systemIndex + "]/temp/return");
 
             // The secondary system is also looked up in systems1.
             systemIndex = FindSystemIndex(ref systems1, shunt.SecCircuit.SystemId1);
@@ -576,9 +575,9 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
             // Secondary circuit pressure drop
             shunt.SecCircuit.PressureDrop_pa = this.magiComUtils.GetPartAttribute<double>(shunt.Handle, "/part/shunt/secondary/dp/pa");
             // System Secondary circuit supply and return temperature
-            shunt.SecCircuit.TempSupply = this.magiComUtils.GetPartAttribute<string>((string)null, "/project/heating/system[" + systemIndex + "]/temp/supply");
+            shunt.SecCircuit.TempSupply = this.magiComUtils.GetPartAttribute<string>(null, "/project/heating/system[" + systemIndex + "]/temp/supply");
             // Same project-level read as the primary circuit, using the secondary system index.
-            shunt.SecCircuit.TempReturn = this.magiComUtils.GetPartAttribute<string>((string)null, "/project/heating/system[" + systemIndex + "]/temp/return"); ;
+            shunt.SecCircuit.TempReturn = this.magiComUtils.GetPartAttribute<string>(null, "/project/heating/system[" + systemIndex + "]/temp/return");
         }
 
         /// <summary>
@@ -766,7 +765,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
 
             // We need to add a white space between each attribute to be read 
             // correctly by BelviLix PartInitPropertyEx MagiCOM tool function
-            return String.Join(" ", attributeList.ToArray());
+            return String.Join(" ", attributeList);
         }
         /// <summary>
         /// Make shunt object movable. Lets the user move the inserted shunt unit together 
@@ -782,13 +781,13 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
             // To move the shunt object as well, add the acadHandle of the shunt itself.
             acadHandlesList.Add(acadHandle);
             // Get the part position from the BelviLix part and change the Z-coordinate. 
-            Point3D boundingPath3DPoints = this.magiComUtils.GetPartAttribute<Point3D>(acadHandle, "/part/position/wcs");
+            Point3D basePoint = this.magiComUtils.GetPartAttribute<Point3D>(acadHandle, "/part/position/wcs");
             // Only the Z of the base point is changed, to -1000, before it is passed to the jig. X
             // and Y stay at the part position.
-            boundingPath3DPoints.Z = -1000;
+            basePoint.Z = -1000;
 
             // Jig the objects in the AutoCAD model space
-            JigglerUtils.JigglingResult jiggleCommandResult = JigglerUtils.Jigg(acadHandlesList, boundingPath3DPoints, null);
+            JigglerUtils.JigglingResult jiggleCommandResult = JigglerUtils.Jigg(acadHandlesList, basePoint, null);
 
             // Any result other than a completed move erases the shunt and all its package parts,
             // including the shunt handle added above.
@@ -877,11 +876,9 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
 
             // Length of product ID is limited to 30 characters
             string productId = shunt_.LengthLimitedProductID(30);
-            // The same limited ID is passed twice to the registration call.
-            string nwProductId = productId;
 
-            // Add shunt to BelviLix project 
-            int qpdResult = this.magiComUtils.AddDeviceToBelviLixProject(shunt_.QpdTempFileName, "hShuntStationType", shunt_.UserCode, nwProductId, productId);
+            // Add shunt to BelviLix project. The same limited ID is passed twice.
+            int qpdResult = this.magiComUtils.AddDeviceToBelviLixProject(shunt_.QpdTempFileName, "hShuntStationType", shunt_.UserCode, productId, productId);
             // delete the temp db
             this.DeleteTempDatabase(shunt_);
             // Any non-zero result counts as failure. The temp database is deleted before the
@@ -896,13 +893,12 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
         /// <summary>
         /// Returns the handle of the new part. Callers check it with IsRealAcadHandle.
         /// </summary>
-        private string CreateShunt
-
-            (Models.Shunt.Shunt shunt_,
+        private string CreateShunt(
+            Models.Shunt.Shunt shunt_,
             int belviLixVersion,
-            System.Windows.Media.Media3D.Point3D position_,
-            System.Windows.Media.Media3D.Vector3D direction_,
-            System.Windows.Media.Media3D.Vector3D normal_)
+            Point3D position_,
+            Vector3D direction_,
+            Vector3D normal_)
         {
             // CultureInfo for correct data type formatting 
             var ci = CultureInfo.InvariantCulture;
@@ -912,7 +908,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
             switch (shunt_.CValve.Type)
             {
                 // check if valve type is PICV
-                case 2: // PICV
+                case (int)Models.Shunt.Valve.ControlValveType.PICV:
 
                     // New shunt commands can be used only in BelviLix 2017.4 and newer
                     if (belviLixVersion < 20174000)
@@ -934,7 +930,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                             shunt_.PrimCircuit.DrivingPressure_Pa.ToString(ci),
                             shunt_.CValve.DPMin_Pa.ToString(),
                             shunt_.CValve.DPMax_Pa.ToString(),
-                            ((short)1).ToString(ci),
+                            1.ToString(ci),
                             shunt_.DeltaT().ToString(ci),
                             5d.ToString(ci),
                             5d.ToString(ci),
@@ -945,7 +941,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
 
 
                 // Check if valve type is adjustable
-                case 1: // ADJUSTABLE
+                case (int)Models.Shunt.Valve.ControlValveType.Adjustable:
                     // New shunt commands can be used only in BelviLix 2017.4 and newer
                     if (belviLixVersion < 20174000)
                     {
@@ -965,7 +961,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                             shunt_.PrimCircuit.DrivingPressure_Pa.ToString(ci),
                             shunt_.CValve.KVSMax.ToString(ci),
                             shunt_.CValve.KVSMin.ToString(ci),
-                            ((short)1).ToString(),
+                            1.ToString(),
                             shunt_.DeltaT().ToString(ci),
                             5d.ToString(ci),
                             5d.ToString(ci),
@@ -990,7 +986,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                             shunt_.BValve.KvForMinDp.ToString(ci),
                             shunt_.BValve.KvForMaxDp.ToString(ci),
                             shunt_.CValve.KV.ToString(ci),
-                            ((short)1).ToString(ci),
+                            1.ToString(ci),
                             shunt_.DeltaT().ToString(ci),
                             5d.ToString(ci),
                             5d.ToString(ci),
