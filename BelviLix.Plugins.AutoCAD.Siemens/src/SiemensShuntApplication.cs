@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
 using System.Reflection;
 using Autodesk.AutoCAD.Runtime;
@@ -166,8 +165,8 @@ namespace BelviLix.Plugins.AutoCAD.Siemens
         private List<RibbonCommandData> CreateRibbonButtonDefinitions()
         {
             // The ribbon logo is read once and reused for all six button definitions.
-            var customerLogo = (Bitmap)Properties.Resources.customerLogoRibbon;
-            var commandDefinitions = new List<RibbonCommandData>
+            var customerLogo = Properties.Resources.customerLogoRibbon;
+            return new List<RibbonCommandData>
             {
                 new RibbonCommandData(BelviLixPluginCmdInsert,
                                     "Insert shunt unit",
@@ -212,8 +211,6 @@ namespace BelviLix.Plugins.AutoCAD.Siemens
                                     Properties.Resources.view_shunt_tecnical_data_16,
                                     customerLogo),
             };
-
-            return commandDefinitions;
         }
 
         /// <summary>
