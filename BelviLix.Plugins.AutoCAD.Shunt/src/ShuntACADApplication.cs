@@ -114,21 +114,21 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
         /// </summary>
         public void CommandInsert(Version pluginVersion)
         {
-            List<BelviLixProjectSystem> systems1 = this.magiComUtils.GetProjectSystems("heating");
-            List<BelviLixProjectSystem> systems2 = this.magiComUtils.GetProjectSystems("cooling");
-            SecondaryCircuit secCircuit = this.shuntService.ReadSecCircuitPipeData(systems1, systems2);
+            List<BelviLixProjectSystem> heatingSystems = this.magiComUtils.GetProjectSystems("heating");
+            List<BelviLixProjectSystem> coolingSystems = this.magiComUtils.GetProjectSystems("cooling");
+            SecondaryCircuit secCircuit = this.shuntService.ReadSecCircuitPipeData(heatingSystems, coolingSystems);
             if (secCircuit == null)
             {
                 return;
             }
-            PrimaryCircuit primCircuit = this.shuntService.ReadPrimaryCircuitDataFromSystem(systems1, systems2, this.SelectSystemIds("Select a pipe in the primary circuit"));
+            PrimaryCircuit primCircuit = this.shuntService.ReadPrimaryCircuitDataFromSystem(heatingSystems, coolingSystems, this.SelectSystemIds("Select a pipe in the primary circuit"));
             if (primCircuit == null)
             {
                 this.ShowMessage("The selected primary circuit pipe has no heating system of the project.");
                 return;
             }
             var shunt = new Models.Shunt.Shunt { PrimCircuit = primCircuit, SecCircuit = secCircuit };
-            this.shuntService.UpdateShuntPressureReq(ref shunt, this.shuntService.ReadPrimCircuitPipeData(systems1));
+            this.shuntService.UpdateShuntPressureReq(ref shunt, this.shuntService.ReadPrimCircuitPipeData(heatingSystems));
             Models.Shunt.Shunt calculatedShunt = this.ShuntConnModule.CalculateShunt(shunt, this.CustomerData);
             if (calculatedShunt != null)
             {

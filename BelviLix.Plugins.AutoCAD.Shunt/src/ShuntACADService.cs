@@ -145,18 +145,19 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
 
         /// <summary>
         /// Reads the primary circuit system data (system id, supply and return temperatures)
-        /// of the first given system id from the systems1 list.
+        /// of the first given system id from the heating systems list.
         /// </summary>
         /// <returns>returns a valid PrimaryCircuit if successful and NULL if
         ///  operation is not be successful</returns>
-        public override PrimaryCircuit ReadPrimaryCircuitDataFromSystem(List<BelviLixProjectSystem> systems1, List<BelviLixProjectSystem> systems2, List<string> systemIds)
+        public override PrimaryCircuit ReadPrimaryCircuitDataFromSystem(List<BelviLixProjectSystem> heatingSystems, List<BelviLixProjectSystem> coolingSystems, List<string> systemIds)
         {
-            // Primary circuit can be selected from systems 1
+            // Primary circuit can be selected from the heating systems
             try
             {
                 // Only the first ID in systemIds is used. An empty ID list or an ID missing from
-                // systems1 raises an exception, which the catch below turns into a null result.
-                var primarySystem = systems1.Find(system => system.ID == systemIds[0]);
+                // the heating systems raises an exception, which the catch below turns into a null
+                // result.
+                var primarySystem = heatingSystems.Find(system => system.ID == systemIds[0]);
 
                 // CultureInfo for correct data type formatting 
                 var ci = CultureInfo.InvariantCulture;
@@ -179,7 +180,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
         /// </summary>
         /// <returns>returns a valid SecondaryCircuit if successful and 
         /// NULL if operation failed.</returns>
-        public override SecondaryCircuit ReadSecCircuitPipeData(List<BelviLixProjectSystem> systems1, List<BelviLixProjectSystem> systems2)
+        public override SecondaryCircuit ReadSecCircuitPipeData(List<BelviLixProjectSystem> heatingSystems, List<BelviLixProjectSystem> coolingSystems)
         {
             // One caption, button and icon are shared by every error message in this method.
             string message = string.Empty;
@@ -232,7 +233,7 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
                                     pipeData.SystemID = this.magiComUtils.GetPartAttribute<string>(acadHandle, "/part/system/id");
 
                                     // Find the system index 
-                                    string systemIndex = FindSystemIndex(ref systems1, pipeData.SystemID);
+                                    string systemIndex = FindSystemIndex(ref heatingSystems, pipeData.SystemID);
 
                                     //check if selected object is appropriate
                                     if (pipeData.Prompt.Contains("SUPPLY"))//supply pipe check
@@ -549,13 +550,13 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
         /// Update shunt data based on XRec values 
         /// </summary>
         /// <param name="shunt">Shunt object to be updated.</param>
-        /// <param name="systems1">List of systems1 in the BelviLix project.</param>
-        /// <param name="systems2">List of systems2 in the BelviLix project.</param>
-        public override void UpdateShuntData(ref Models.Shunt.Shunt shunt, List<BelviLixProjectSystem> systems1, List<BelviLixProjectSystem> systems2)
+        /// <param name="heatingSystems">List of heating systems in the BelviLix project.</param>
+        /// <param name="coolingSystems">List of cooling systems in the BelviLix project.</param>
+        public override void UpdateShuntData(ref Models.Shunt.Shunt shunt, List<BelviLixProjectSystem> heatingSystems, List<BelviLixProjectSystem> coolingSystems)
         {
-            // The system is looked up in systems1, and its index is put into the project attribute
-            // path below.
-            string systemIndex = FindSystemIndex(ref systems1, shunt.PrimCircuit.SystemId1);
+            // The system is looked up in the heating systems, and its index is put into the project
+            // attribute path below.
+            string systemIndex = FindSystemIndex(ref heatingSystems, shunt.PrimCircuit.SystemId1);
 
             // Driving pressure value
             shunt.PrimCircuit.DrivingPressure_Pa = this.magiComUtils.GetPartAttribute<double>(shunt.Handle, "/part/shunt/drivingpressure/pa");
@@ -567,8 +568,8 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
             // Temperatures are kept as text, as the part delivers them.
             shunt.PrimCircuit.TempReturn = this.magiComUtils.GetPartAttribute<string>(null, "/project/heating/system[" + systemIndex + "]/temp/return");
 
-            // The secondary system is also looked up in systems1.
-            systemIndex = FindSystemIndex(ref systems1, shunt.SecCircuit.SystemId1);
+            // The secondary system is also looked up in the heating systems.
+            systemIndex = FindSystemIndex(ref heatingSystems, shunt.SecCircuit.SystemId1);
 
             // Qv umber [l/s]
             shunt.SecCircuit.Flow_ls = this.magiComUtils.GetPartAttribute<double>(shunt.Handle, "/part/shunt/secondary/qv/ls");

@@ -11,11 +11,11 @@ namespace BelviLix.Plugins.AutoCAD.Shunt
     {
         #region Public Methods
         public abstract bool InsertShunt(Models.Shunt.Shunt shunt_);
-        public abstract PrimaryCircuit ReadPrimaryCircuitDataFromSystem(List<BelviLixProjectSystem> systems1, List<BelviLixProjectSystem> systems2, List<string> systemIds);
-        public abstract SecondaryCircuit ReadSecCircuitPipeData(List<BelviLixProjectSystem> systems1, List<BelviLixProjectSystem> systems2);
+        public abstract PrimaryCircuit ReadPrimaryCircuitDataFromSystem(List<BelviLixProjectSystem> heatingSystems, List<BelviLixProjectSystem> coolingSystems, List<string> systemIds);
+        public abstract SecondaryCircuit ReadSecCircuitPipeData(List<BelviLixProjectSystem> heatingSystems, List<BelviLixProjectSystem> coolingSystems);
         public abstract double? ReadPrimCircuitPipeData(List<BelviLixProjectSystem> systems);
         public abstract Models.Shunt.Shunt ShuntSelection(string prompt_);
-        public abstract void UpdateShuntData(ref Models.Shunt.Shunt shunt, List<BelviLixProjectSystem> systems1, List<BelviLixProjectSystem> systems2);
+        public abstract void UpdateShuntData(ref Models.Shunt.Shunt shunt, List<BelviLixProjectSystem> heatingSystems, List<BelviLixProjectSystem> coolingSystems);
         public abstract void UpdateShuntPressureReq(ref Models.Shunt.Shunt shunt, double? primaryPressure);
         public abstract bool UpdateShuntUnit(Models.Shunt.Shunt belviLixShunt, Models.Shunt.Shunt updatedShunt);
         public abstract bool ReplaceShuntUnit(Models.Shunt.Shunt belviLixshunt_, Models.Shunt.Shunt updatedShunt_);
