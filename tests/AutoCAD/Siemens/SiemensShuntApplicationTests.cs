@@ -11,7 +11,7 @@ namespace BelviLix.Plugins.AutoCAD.Siemens
     public class SiemensShuntApplicationTests
     {
         /// <summary>
-        /// The load job as AutoCAD runs it: the application is created and initialized, and each
+        /// Loading as AutoCAD does it: the application is created and initialized, and each
         /// ribbon button runs one of its commands.
         /// </summary>
         [Fact]
